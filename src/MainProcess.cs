@@ -365,7 +365,7 @@ public class MainProcess : MonoBehaviour
                     Wf.OnKeyEsc();
                 }
             }
-            else if (GlobalSetting.g_DeviceType == DeviceType.EvritraHS)
+            else if (GlobalSetting.g_DeviceType == DeviceType.LenovoHS)
             {
                 //聯想手柄
                 checkEvritraJYKey();
@@ -647,11 +647,11 @@ public class MainProcess : MonoBehaviour
             Debug.Log("sDevstring:" + sDevstring);
             if (sDevstring.IndexOf("ELROREN_Joystick") >= 0)
             {
-                GlobalSetting.g_DeviceType = DeviceType.ELROREN_Joystick;
+                GlobalSetting.g_DeviceType = DeviceType.KYE_Joystick;
             }
             else if (sDevstring.IndexOf("EvritraHS") >= 0)
             {
-                GlobalSetting.g_DeviceType = DeviceType.EvritraHS;
+                GlobalSetting.g_DeviceType = DeviceType.LenovoHS;
             }
             else if (sDevstring.IndexOf("iPhone") >= 0)
             {
@@ -659,7 +659,7 @@ public class MainProcess : MonoBehaviour
             }
             else if (sDevstring.IndexOf("EvritraRC") >= 0)
             {
-                GlobalSetting.g_DeviceType = DeviceType.EvritraRC;
+                GlobalSetting.g_DeviceType = DeviceType.LenovoRC;
             }
         }
 
