@@ -11,6 +11,7 @@ public static class GameScene
         GameObject go = new GameObject(szName);
         go.transform.parent = parent;
         go.transform.localPosition = vPosition;
+        go.active = parent == null || parent.gameObject.active;
         return go;
     }
 
