@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics, plain: bodies of mass 1 move by force, gravity and drag;
-// colliders are spheres and axis-aligned boxes (a rotated box takes the box around it); a body is
-// pushed out of solid colliders, and contacts and trigger entries are told to the scripts.
+// colliders are spheres and boxes (a box against a box, and a ray, take the upright box around
+// each); a body is pushed out of solid colliders, and contacts and trigger entries are told to the
+// scripts.
 using System;
 using System.Collections.Generic;
 
@@ -82,14 +83,9 @@ namespace UnityEngine
         {
             Shape s = new Shape();
             s.m_vCenter = transform.TransformPoint(center);
-            Quaternion q = transform.rotation;
             Vector3 vScale = transform.lossyScale;
-            Vector3 vHalf = new Vector3(Math.Abs(size.x * vScale.x) / 2, Math.Abs(size.y * vScale.y) / 2, Math.Abs(size.z * vScale.z) / 2);
-            Vector3 vX = q * new Vector3(vHalf.x, 0, 0);
-            Vector3 vY = q * new Vector3(0, vHalf.y, 0);
-            Vector3 vZ = q * new Vector3(0, 0, vHalf.z);
-            s.m_vHalf = new Vector3(Math.Abs(vX.x) + Math.Abs(vY.x) + Math.Abs(vZ.x), Math.Abs(vX.y) + Math.Abs(vY.y) + Math.Abs(vZ.y),
-                Math.Abs(vX.z) + Math.Abs(vY.z) + Math.Abs(vZ.z));
+            s.m_qRotation = transform.rotation;
+            s.m_vHalf = new Vector3(Math.Abs(size.x * vScale.x) / 2, Math.Abs(size.y * vScale.y) / 2, Math.Abs(size.z * vScale.z) / 2);
             return s;
         }
     }
@@ -106,19 +102,33 @@ namespace UnityEngine
             s.m_vCenter = transform.TransformPoint(center);
             s.m_fRadius = radius * Math.Max(Math.Abs(vScale.x), Math.Max(Math.Abs(vScale.y), Math.Abs(vScale.z)));
             s.m_vHalf = new Vector3(s.m_fRadius, s.m_fRadius, s.m_fRadius);
+            s.m_qRotation = Quaternion.identity;
             return s;
         }
     }
 
     /// <summary>
-    /// A sphere, or an axis-aligned box of half extents m_vHalf; m_vHalf also bounds the sphere.
+    /// A sphere, or a box of half extents m_vHalf turned by m_qRotation.
     /// </summary>
     internal struct Shape
     {
         public bool m_bSphere;
         public Vector3 m_vCenter;
         public Vector3 m_vHalf;
+        public Quaternion m_qRotation;
         public float m_fRadius;
+
+        /// <summary>
+        /// Half extents of the upright box around the shape.
+        /// </summary>
+        public Vector3 Bounds()
+        {
+            Vector3 vX = m_qRotation * new Vector3(m_vHalf.x, 0, 0);
+            Vector3 vY = m_qRotation * new Vector3(0, m_vHalf.y, 0);
+            Vector3 vZ = m_qRotation * new Vector3(0, 0, m_vHalf.z);
+            return new Vector3(Math.Abs(vX.x) + Math.Abs(vY.x) + Math.Abs(vZ.x), Math.Abs(vX.y) + Math.Abs(vY.y) + Math.Abs(vZ.y),
+                Math.Abs(vX.z) + Math.Abs(vY.z) + Math.Abs(vZ.z));
+        }
 
         public Vector3 Closest(Vector3 v)
         {
@@ -127,9 +137,10 @@ namespace UnityEngine
                 Vector3 d = v - m_vCenter;
                 return d.magnitude <= m_fRadius ? v : m_vCenter + d.normalized * m_fRadius;
             }
-            return new Vector3(Mathf.Clamp(v.x, m_vCenter.x - m_vHalf.x, m_vCenter.x + m_vHalf.x),
-                Mathf.Clamp(v.y, m_vCenter.y - m_vHalf.y, m_vCenter.y + m_vHalf.y),
-                Mathf.Clamp(v.z, m_vCenter.z - m_vHalf.z, m_vCenter.z + m_vHalf.z));
+            Vector3 vLocal = m_qRotation.Inverse() * (v - m_vCenter);
+            vLocal = new Vector3(Mathf.Clamp(vLocal.x, -m_vHalf.x, m_vHalf.x), Mathf.Clamp(vLocal.y, -m_vHalf.y, m_vHalf.y),
+                Mathf.Clamp(vLocal.z, -m_vHalf.z, m_vHalf.z));
+            return m_vCenter + m_qRotation * vLocal;
         }
 
         /// <summary>
@@ -168,13 +179,12 @@ namespace UnityEngine
                     return fDepth > 0;
                 }
             }
-            // A box against a box, or a sphere whose centre is inside the box: out along the axis
-            // of least overlap.
-            float[] aOverlap = new float[3];
-            Vector3 vOffset = a.m_vCenter - b.m_vCenter;
-            aOverlap[0] = a.m_vHalf.x + b.m_vHalf.x - Math.Abs(vOffset.x);
-            aOverlap[1] = a.m_vHalf.y + b.m_vHalf.y - Math.Abs(vOffset.y);
-            aOverlap[2] = a.m_vHalf.z + b.m_vHalf.z - Math.Abs(vOffset.z);
+            // A sphere whose centre is inside the box goes out through the nearest face; a box
+            // against a box along the axis of least overlap of their upright boxes.
+            Quaternion q = a.m_bSphere ? b.m_qRotation : Quaternion.identity;
+            Vector3 vOffset = q.Inverse() * (a.m_vCenter - b.m_vCenter);
+            Vector3 vReach = a.m_bSphere ? b.m_vHalf : a.Bounds() + b.Bounds();
+            float[] aOverlap = { vReach.x - Math.Abs(vOffset.x), vReach.y - Math.Abs(vOffset.y), vReach.z - Math.Abs(vOffset.z) };
             int iAxis = 0;
             for (int i = 1; i < 3; i++)
             {
@@ -183,9 +193,9 @@ namespace UnityEngine
                     iAxis = i;
                 }
             }
-            fDepth = aOverlap[iAxis];
+            fDepth = aOverlap[iAxis] + (a.m_bSphere ? a.m_fRadius : 0);
             float fSign = (iAxis == 0 ? vOffset.x : (iAxis == 1 ? vOffset.y : vOffset.z)) < 0 ? -1 : 1;
-            vNormal = new Vector3(iAxis == 0 ? fSign : 0, iAxis == 1 ? fSign : 0, iAxis == 2 ? fSign : 0);
+            vNormal = q * new Vector3(iAxis == 0 ? fSign : 0, iAxis == 1 ? fSign : 0, iAxis == 2 ? fSign : 0);
             return fDepth > 0;
         }
     }
@@ -343,7 +353,8 @@ namespace UnityEngine
                 float fFar = maxDistance;
                 float[] aOrigin = { ray.m_vOrigin.x - s.m_vCenter.x, ray.m_vOrigin.y - s.m_vCenter.y, ray.m_vOrigin.z - s.m_vCenter.z };
                 float[] aDirection = { ray.m_vDirection.x, ray.m_vDirection.y, ray.m_vDirection.z };
-                float[] aHalf = { s.m_vHalf.x, s.m_vHalf.y, s.m_vHalf.z };
+                Vector3 vHalf = s.Bounds();
+                float[] aHalf = { vHalf.x, vHalf.y, vHalf.z };
                 for (int i = 0; i < 3 && fNear <= fFar; i++)
                 {
                     if (Math.Abs(aDirection[i]) < 1e-8f)
