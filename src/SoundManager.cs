@@ -33,8 +33,8 @@ public class SoundManager : BaseClass {
         GlobalSetting.g_SoundManager = this;
 
         // load from sound settings
-        m_fSoundVolume = PlayerPrefs.GetFloat("Sound Volume", 8f);
-        m_fMusicVolume = PlayerPrefs.GetFloat("Music Volume", 7f);
+        m_fSoundVolume = PlayerPrefs.GetFloat("Sound Volume", 0.8f);
+        m_fMusicVolume = PlayerPrefs.GetFloat("Music Volume", 0.7f);
         
         int i = 0;
         if (m_aFreePlayList == null) {
