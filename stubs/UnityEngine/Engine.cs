@@ -489,18 +489,17 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// Nothing is drawn, so there is no animation to run.
+    /// </summary>
     public class Animation : Behaviour
     {
-        bool m_bPlaying;
-
         public void Play()
         {
-            m_bPlaying = true;
         }
 
         public void Stop()
         {
-            m_bPlaying = false;
         }
     }
 
