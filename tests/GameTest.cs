@@ -99,10 +99,10 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// From the main menu through the game type, mode and level screens by controller keys, then
-    /// waits until play starts.
+    /// From the main menu through the game type and mode screens to level select by controller
+    /// keys.
     /// </summary>
-    protected static void PlayLevel(int iType, int iMode, int iLevel)
+    protected static void OpenLevels(int iType, int iMode)
     {
         Run("wait 0.5", "fifo Key:Select", "wait 0.7");
         for (int i = 1; i < iType; i++)
@@ -115,6 +115,15 @@ public abstract class GameTest
             Run("fifo Key:Down");
         }
         Run("fifo Key:Select", "wait 0.7");
+        Assert.Equal(3, GlobalSetting.g_iWorkflowIndex);
+    }
+
+    /// <summary>
+    /// Picks the level on the level screen, then waits until play starts.
+    /// </summary>
+    protected static void PlayLevel(int iType, int iMode, int iLevel)
+    {
+        OpenLevels(iType, iMode);
         for (int i = 1; i < iLevel; i++)
         {
             Run("fifo Key:Right");

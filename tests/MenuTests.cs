@@ -16,22 +16,6 @@ public class MenuTests : GameTest
         Assert.Equal(6, GlobalSetting.g_iWorkflowIndex);
     }
 
-    static void OpenLevels(int iType, int iMode)
-    {
-        Run("wait 0.5", "fifo Key:Select", "wait 0.7");
-        for (int i = 1; i < iType; i++)
-        {
-            Run("fifo Key:Down");
-        }
-        Run("fifo Key:Select", "wait 0.7");
-        for (int i = 1; i < iMode; i++)
-        {
-            Run("fifo Key:Down");
-        }
-        Run("fifo Key:Select", "wait 0.7");
-        Assert.Equal(3, GlobalSetting.g_iWorkflowIndex);
-    }
-
     static Transform LevelPart(int iButton, string szPart)
     {
         return GlobalSetting.g_MainProcess.transform.root.Find("Scene-SelectionLevel/LevelButton" + iButton + "/" + szPart);
