@@ -43,16 +43,18 @@ namespace UnityEngine
             {
                 return false;
             }
+            Vector3 vCenter = own.WorldShape().m_vCenter;
             Shape moved = own.WorldShape();
-            moved.m_vCenter = moved.m_vCenter + direction.normalized * distance;
+            moved.m_vCenter = vCenter + direction.normalized * distance;
             float fNearest = float.MaxValue;
             foreach (Collider c in Physics.Colliders())
             {
                 Vector3 vNormal;
                 float fDepth;
-                if (c.gameObject != gameObject && !c.isTrigger && Shape.Overlap(moved, c.WorldShape(), out vNormal, out fDepth))
+                Shape other = c.WorldShape();
+                if (c.gameObject != gameObject && !c.isTrigger && Shape.Overlap(moved, other, out vNormal, out fDepth))
                 {
-                    float fDistance = (c.WorldShape().Closest(own.WorldShape().m_vCenter) - own.WorldShape().m_vCenter).magnitude;
+                    float fDistance = (other.Closest(vCenter) - vCenter).magnitude;
                     if (fDistance < fNearest)
                     {
                         fNearest = fDistance;
