@@ -456,6 +456,7 @@ public class BallControl : Selrilix.BaseClass
     {
         // A zero scale makes the first BallUpdate go through the death and regrow path.
         m_vNowScale = Vector3.zero;        
+        m_bIsDeath = true;
         m_SpringTrapArray.Clear();
         SleepBall();        
     }

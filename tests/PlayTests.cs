@@ -47,6 +47,12 @@ public class PlayTests : GameTest
         Assert.Equal(start.position.z, vSpawn.z, 3);
         Assert.Equal(-4f, vSpawn.x, 3);
         Assert.Equal(42.5f, GlobalSetting.g_fBestTime, 3);
+
+        // A map started during play hides the ball, which grows back through the death path.
+        GlobalSetting.g_BallControl.GameStart();
+        Run("wait 3");
+        Assert.Equal(0.4f, Ball.localScale.y, 3);
+        Assert.False(GlobalSetting.g_BallControl.rigidbody.isKinematic);
     }
 
     [Fact]
