@@ -1064,13 +1064,12 @@ public class MapManager : BaseClass
 				{	
 					int iTemp1 = 0;
 					
-					// A cannon with switch ID 0 fires only when its first argument is 0. With ID 0
-					// and a nonzero first argument the next test indexes the switch array at -1.
+					// A cannon with switch ID 0 fires only when its first argument is 0.
 					if(GSeArray[iTemp].iSwitchID == 0 && GSeArray[iTemp].iArg1 == 0)
 					{
 						iTemp1 = 1;
 					}
-					else if(GlobalSetting.g_GameSwitch[GSeArray[iTemp].iSwitchID - 1] == (GSeArray[iTemp].iArg1 != 0))
+					else if(GSeArray[iTemp].iSwitchID > 0 && GlobalSetting.g_GameSwitch[GSeArray[iTemp].iSwitchID - 1] == (GSeArray[iTemp].iArg1 != 0))
 					{
 						iTemp1 = 1;
 					}

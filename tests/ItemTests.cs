@@ -148,6 +148,8 @@ public class ItemTests : ItemTestBase
     public void CannonBulletsDieOnTheWallOrAfterOneSecond()
     {
         Play(1, 5);
+        // A cannon on no switch whose first argument is set stays silent and stops no other item.
+        GlobalSetting.g_MapManager.AddObj(10, "10,5,5,0,0,1,100,10", new Vector3(100, 0, 100));
         Assert.True(WaitFor(() => Bullets().Count == 0, 1.2f));
         Assert.True(WaitFor(() => Bullets().Count > 0, 1.6f));
         List<Transform> aBullets = Bullets();
