@@ -268,8 +268,9 @@ public class SoundManager : BaseClass {
 
     public void MusicPlay(string szMusicName) {
         m_szSetMusicName = szMusicName;        
-        // Requesting the current track again does not restart a fade.
+        // Requesting the current track again does not restart a fade; one under way is dropped.
         if (m_szNowMusicName == m_szSetMusicName) {
+            ((AudioSource)m_aMusicPlayList[1 - m_iMusicPlayNo]).Stop();
             return;
         }
 

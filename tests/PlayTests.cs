@@ -228,6 +228,16 @@ public class PlayTests : GameTest
         Assert.Equal("MainMenu", SoundManager.m_szNowMusicName);
         Run("wait 0.5");
         Assert.Equal("BBBG1", SoundManager.m_szNowMusicName);
+
+        // Asking again for the current track during a fade drops the track it was fading to.
+        AudioSource[] aMusic = (AudioSource[])((ArrayList)typeof(SoundManager).GetField("m_aMusicPlayList", flags).GetValue(null)).ToArray(typeof(AudioSource));
+        GlobalSetting.g_SoundManager.MusicPlay("MainMenu");
+        Run("wait 0.5");
+        GlobalSetting.g_SoundManager.MusicPlay("BBBG1");
+        Run("wait 0.1");
+        AudioSource music = Assert.Single(aMusic, s => s.isPlaying);
+        Assert.Equal("BBBG1", music.clip.name);
+        Assert.Equal(GlobalSetting.g_SoundManager.m_fMusicVolume, music.volume);
     }
 }
 
