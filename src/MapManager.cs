@@ -98,7 +98,7 @@ public class MapManager : BaseClass
 		// Recomputed every frame; the lights stay on while any hazard flag is set.
 		m_bSirenLightEnabled = false;
 		if(GlobalSetting.g_bIsPlatformControl || GlobalSetting.g_bIsEarthquake || GlobalSetting.g_bIsSurround
-			|| GlobalSetting.g_bIsMeteoriteShower || GlobalSetting.g_bIsEarthquake)
+			|| GlobalSetting.g_bIsMeteoriteShower || GlobalSetting.g_bIsPowerFailure)
 		{
 			m_bSirenLightEnabled = true;
 			

@@ -670,7 +670,7 @@ public class TheGameWorkflow : WorkflowBase
         }
         #endregion
         #region 警示音
-        if (GlobalSetting.g_bIsPlatformControl || GlobalSetting.g_bIsEarthquake || GlobalSetting.g_bIsSurround || GlobalSetting.g_bIsMeteoriteShower || GlobalSetting.g_bIsEarthquake)
+        if (GlobalSetting.g_bIsPlatformControl || GlobalSetting.g_bIsEarthquake || GlobalSetting.g_bIsSurround || GlobalSetting.g_bIsMeteoriteShower || GlobalSetting.g_bIsPowerFailure)
         {
             // The alarm AudioSource is created on first need and reused afterwards. Volume is set
             // again each frame so changes to the sound setting apply while it plays.
